@@ -408,6 +408,23 @@ namespace DiagnosticTool
             return Dict_keys;
         }
 
+        //Get all value of Extern subkey
+        public static Dictionary<string, object> GetExternSubKeyValues(string ExternKeyPath)
+        {
+            Dictionary<string, object> Dict_keys = new Dictionary<string, object>();
+            using (RegistryKey RegKey = Registry_Base.OpenSubKey(ExternKeyPath))
+            {
+                if (RegKey != null)
+                {
+                    foreach (string KeyName in RegKey.GetValueNames())
+                    {
+                        Dict_keys.Add(KeyName, RegKey.GetValue(KeyName));
+                    }
+                }
+            }
+            return Dict_keys;
+        }
+
         //Get all subkeys
         public static string[] GetSubKeyNames(string KeyPath)
         {
