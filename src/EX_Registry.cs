@@ -62,9 +62,9 @@ namespace DiagnosticTool
             // failing, so a true result does not mean the key was new. The parent key must already
             // exist.
             using (RegistryKey RegKey_First = Registry_Base.OpenSubKey(DataCenter.PELRAVEL_Reg_Root + KeyPath, true))
+            using (RegistryKey RegKey_Sub = RegKey_First?.CreateSubKey(SubKeyPath))
             {
-                if (RegKey_First != null &&
-                     RegKey_First.CreateSubKey(SubKeyPath) != null)
+                if (RegKey_Sub != null)
                 {
                     return true;
                 }

@@ -30,8 +30,9 @@ namespace DiagnosticTool
                 // Disposing the searcher at the end of the block releases the WMI connection;
                 // enumeration must finish inside it.
                 using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(@"\\localhost\root\WMI", QuerySyntax))
+                using (ManagementObjectCollection managementObjects = managementObjectSearcher.Get())
                 {
-                    foreach (ManagementObject item in managementObjectSearcher.Get())
+                    foreach (ManagementObject item in managementObjects)
                     {
                         srt_WMIData = new Struct_WMIData();
 
@@ -52,6 +53,7 @@ namespace DiagnosticTool
                         wmiData.Add(srt_WMIData);
 
                         temp_group++;
+                        item.Dispose();
                     }
                 }
             }
@@ -74,8 +76,9 @@ namespace DiagnosticTool
 
                 var temp_group = 0;
                 using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(@"\\localhost\root\CIMV2", QuerySyntax))
+                using (ManagementObjectCollection managementObjects = managementObjectSearcher.Get())
                 {
-                    foreach (ManagementObject item in managementObjectSearcher.Get())
+                    foreach (ManagementObject item in managementObjects)
                     {
                         srt_WMIData = new Struct_WMIData();
 
@@ -92,6 +95,7 @@ namespace DiagnosticTool
                         wmiData.Add(srt_WMIData);
 
                         temp_group++;
+                        item.Dispose();
                     }
                 }
             }
@@ -117,8 +121,9 @@ namespace DiagnosticTool
                 // ExterlPath is appended without its own separator check, so it must be a relative
                 // namespace name such as one segment below CIMV2.
                 using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(@"\\localhost\root\CIMV2\" + ExterlPath, QuerySyntax))
+                using (ManagementObjectCollection managementObjects = managementObjectSearcher.Get())
                 {
-                    foreach (ManagementObject item in managementObjectSearcher.Get())
+                    foreach (ManagementObject item in managementObjects)
                     {
                         srt_WMIData = new Struct_WMIData();
 
@@ -135,6 +140,7 @@ namespace DiagnosticTool
                         wmiData.Add(srt_WMIData);
 
                         temp_group++;
+                        item.Dispose();
                     }
                 }
             }
@@ -159,8 +165,9 @@ namespace DiagnosticTool
                 // A namespace that does not exist surfaces as a ManagementException when Get() is
                 // enumerated, not when the searcher is constructed.
                 using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(@"\\localhost\root\" + ExternalPath, QuerySyntax))
+                using (ManagementObjectCollection managementObjects = managementObjectSearcher.Get())
                 {
-                    foreach (ManagementObject item in managementObjectSearcher.Get())
+                    foreach (ManagementObject item in managementObjects)
                     {
                         srt_WMIData = new Struct_WMIData();
 
@@ -177,6 +184,7 @@ namespace DiagnosticTool
                         wmiData.Add(srt_WMIData);
 
                         temp_group++;
+                        item.Dispose();
                     }
                 }
             }

@@ -279,6 +279,7 @@ namespace DiagnosticTool
                         Process_C_WMI.StartInfo.Arguments = "config Winmgmt start=auto";
                         Process_C_WMI.Start();
                         Process_C_WMI.WaitForExit();
+                        Process_C_WMI.Dispose();
                         // The logged start type is the one read before sc.exe ran, because the
                         // controller is not refreshed.
                         DataCenter.StrLog.AppendFormat("  WMI service status is {0}.\r\n", WMI_Service.StartType.ToString());
@@ -349,10 +350,11 @@ namespace DiagnosticTool
             EX_Feature.WriteToLog(DataCenter.Path_Temp, "ToolLog.txt", DataCenter.StrLog);
 
             //Output file and clean up
+            bool IsZipped = EX_Feature.Generate_ZipFile();
             {
                 // The temp folder is removed only when the zip succeeds, which leaves the
                 // collected files in place on failure.
-                if (EX_Feature.Generate_ZipFile())
+                if (IsZipped)
                 {
                     EX_Feature.ClearTemporary();
                 }
@@ -364,8 +366,11 @@ namespace DiagnosticTool
                 Btn_Collect_Log.Content = "Collect Log";
                 Btn_Collect_Log.IsEnabled = true;
             });
-            MessageBox.Show("Analysis done." + Environment.NewLine +
-                "The file is generated and placed in " + DataCenter.Path_Desktop + DataCenter.OutputFileName,
+            MessageBox.Show(IsZipped
+                ? "Analysis done." + Environment.NewLine +
+                    "The file is generated and placed in " + DataCenter.Path_Desktop + DataCenter.OutputFileName
+                : "Generating the zip file failed." + Environment.NewLine +
+                    "The collected files are kept in " + DataCenter.Path_Temp,
                 "PELRAVEL Diagnostic Tool");
         }
 
@@ -388,8 +393,9 @@ namespace DiagnosticTool
 
         private void Btn_Collect_Log_Click(object sender, RoutedEventArgs e)
         {
-            // The cursor is reset by T_Run when it finishes. The button is disabled inside T_Run,
-            // so a fast second click can start another run.
+            // The cursor is reset by T_Run when it finishes. The button is disabled here, before
+            // the thread starts, so a fast second click cannot start another run.
+            Btn_Collect_Log.IsEnabled = false;
             Mouse.OverrideCursor = Cursors.Wait;
             Thread T = new Thread(T_Run);
             T.Start();
