@@ -49,7 +49,7 @@ namespace DiagnosticTool
             // Setup runs off the UI thread because of the web request and the folder delete. The
             // button stays disabled until the Dispatcher.Invoke at the end, so a collection cannot
             // start with half-built dictionaries.
-            Thread T_Task = new Thread((Action) =>
+            Thread T_Task = new Thread(() =>
             {
                 //Depends on Base folder to transfer path.
                 DataCenter.Dict_BasePath["{sd}"] = Environment.GetEnvironmentVariable("SystemDrive");
