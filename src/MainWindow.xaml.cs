@@ -12,8 +12,6 @@ namespace DiagnosticTool
     /// <summary>
     /// Interaction logic for MainWindow.xaml
     /// </summary>
-    /// 
-
     public partial class MainWindow : Window
     {
         public MainWindow()
@@ -291,14 +289,12 @@ namespace DiagnosticTool
             }
             catch (Exception ex)
             {
-                DataCenter.StrLog.AppendLine($"  Detect WMI service flow crash :");
-                DataCenter.StrLog.AppendLine($"  " + ex.Message);
+                DataCenter.StrLog.AppendLine("  Detect WMI service flow crash :");
+                DataCenter.StrLog.AppendLine("  " + ex.Message);
             }
 
-            {
-                //Get maximum MTU value of default route
-                EX_Feature.ParseMTU("127.0.0.1", 100, 1000, 65500);
-            }
+            //Get maximum MTU value of default route
+            EX_Feature.ParseMTU("127.0.0.1", 100, 1000, 65500);
 
             DataCenter.StrLog.AppendLine("");
             DataCenter.StrLog.AppendLine("  System installation mode : " + (System.IO.Directory.Exists(
@@ -342,22 +338,18 @@ namespace DiagnosticTool
             //Export files
             EX_Feature.ExportFiles();
 
-            {
-                DataCenter.StrLog.AppendLine($"  {EX_Feature.GetLogTime()}     Export of logs is complete.");
-            }
+            DataCenter.StrLog.AppendLine($"  {EX_Feature.GetLogTime()}     Export of logs is complete.");
 
             //Write round log
             EX_Feature.WriteToLog(DataCenter.Path_Temp, "ToolLog.txt", DataCenter.StrLog);
 
             //Output file and clean up
             bool IsZipped = EX_Feature.Generate_ZipFile();
+            // The temp folder is removed only when the zip succeeds, which leaves the
+            // collected files in place on failure.
+            if (IsZipped)
             {
-                // The temp folder is removed only when the zip succeeds, which leaves the
-                // collected files in place on failure.
-                if (IsZipped)
-                {
-                    EX_Feature.ClearTemporary();
-                }
+                EX_Feature.ClearTemporary();
             }
 
             this.Dispatcher.Invoke(() =>
