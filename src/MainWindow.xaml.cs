@@ -144,57 +144,57 @@ namespace DiagnosticTool
                 string str_Path = "";
 
                 //Filter the same path
-                Dictionary<string, string> Dict_LogPaths_New = new Dictionary<string, string>();
+                Dictionary<string, string> Dict_Paths_New = new Dictionary<string, string>();
                 // Resolves tokens and keeps the first key for each resolved path, so two keys that
                 // resolve to the same folder, such as {ProgramData}\MSI\PELRAVEL Center\ and the
                 // fixed C:\ProgramData one on a C: system drive, are collected once.
                 for (int i = 0; i < DataCenter.Dict_LogPaths.Count; i++)
                 {
                     str_Path = TransferPath(DataCenter.Dict_LogPaths.ElementAt(i).Value);
-                    if (!Dict_LogPaths_New.ContainsValue(str_Path))
+                    if (!Dict_Paths_New.ContainsValue(str_Path))
                     {
-                        Dict_LogPaths_New[DataCenter.Dict_LogPaths.ElementAt(i).Key] = str_Path;
+                        Dict_Paths_New[DataCenter.Dict_LogPaths.ElementAt(i).Key] = str_Path;
                     }
                 }
-                DataCenter.Dict_LogPaths = new Dictionary<string, string>(Dict_LogPaths_New);
+                DataCenter.Dict_LogPaths = new Dictionary<string, string>(Dict_Paths_New);
                 // The same scratch dictionary is reused for every category, so it has to be
                 // cleared between passes or paths from the previous category would block matches.
-                Dict_LogPaths_New.Clear();
+                Dict_Paths_New.Clear();
 
                 //Filter the same path
                 for (int i = 0; i < DataCenter.Dict_SnapshotPaths.Count; i++)
                 {
                     str_Path = TransferPath(DataCenter.Dict_SnapshotPaths.ElementAt(i).Value);
-                    if (!Dict_LogPaths_New.ContainsValue(str_Path))
+                    if (!Dict_Paths_New.ContainsValue(str_Path))
                     {
-                        Dict_LogPaths_New[DataCenter.Dict_SnapshotPaths.ElementAt(i).Key] = str_Path;
+                        Dict_Paths_New[DataCenter.Dict_SnapshotPaths.ElementAt(i).Key] = str_Path;
                     }
                 }
-                DataCenter.Dict_SnapshotPaths = new Dictionary<string, string>(Dict_LogPaths_New);
-                Dict_LogPaths_New.Clear();
+                DataCenter.Dict_SnapshotPaths = new Dictionary<string, string>(Dict_Paths_New);
+                Dict_Paths_New.Clear();
 
                 //Filter the same path
                 for (int i = 0; i < DataCenter.Dict_ExtFolders.Count; i++)
                 {
                     str_Path = TransferPath(DataCenter.Dict_ExtFolders.ElementAt(i).Value);
-                    if (!Dict_LogPaths_New.ContainsValue(str_Path))
+                    if (!Dict_Paths_New.ContainsValue(str_Path))
                     {
-                        Dict_LogPaths_New[DataCenter.Dict_ExtFolders.ElementAt(i).Key] = str_Path;
+                        Dict_Paths_New[DataCenter.Dict_ExtFolders.ElementAt(i).Key] = str_Path;
                     }
                 }
-                DataCenter.Dict_ExtFolders = new Dictionary<string, string>(Dict_LogPaths_New);
-                Dict_LogPaths_New.Clear();
+                DataCenter.Dict_ExtFolders = new Dictionary<string, string>(Dict_Paths_New);
+                Dict_Paths_New.Clear();
 
                 //Filter the same path
                 for (int i = 0; i < DataCenter.Dict_ExtFiles.Count; i++)
                 {
                     str_Path = TransferPath(DataCenter.Dict_ExtFiles.ElementAt(i).Value);
-                    if (!Dict_LogPaths_New.ContainsValue(str_Path))
+                    if (!Dict_Paths_New.ContainsValue(str_Path))
                     {
-                        Dict_LogPaths_New[DataCenter.Dict_ExtFiles.ElementAt(i).Key] = str_Path;
+                        Dict_Paths_New[DataCenter.Dict_ExtFiles.ElementAt(i).Key] = str_Path;
                     }
                 }
-                DataCenter.Dict_ExtFiles = new Dictionary<string, string>(Dict_LogPaths_New);
+                DataCenter.Dict_ExtFiles = new Dictionary<string, string>(Dict_Paths_New);
 
                 //Clear the temporary folder first
                 try
