@@ -390,7 +390,6 @@ namespace DiagnosticTool
         //Get all value of subkey
         public static Dictionary<string, object> GetSubKeyValues(string KeyPath)
         {
-            object oKeyValue = null;
             Dictionary<string, object> Dict_keys = new Dictionary<string, object>();
             using (RegistryKey RegKey = Registry_Base.OpenSubKey(DataCenter.PELRAVEL_Reg_Root + KeyPath))
             {
@@ -400,8 +399,7 @@ namespace DiagnosticTool
                     // default value shows up under the "" name when it is set.
                     foreach (string KeyName in RegKey.GetValueNames())
                     {
-                        oKeyValue = RegKey.GetValue(KeyName);
-                        Dict_keys.Add(KeyName, oKeyValue);
+                        Dict_keys.Add(KeyName, RegKey.GetValue(KeyName));
                     }
                 }
             }
