@@ -173,7 +173,7 @@ namespace DiagnosticTool
         }
 
         //Get byte[] the value of key
-        public static byte[] GetKeyBinraryValue(string KeyPath, string KeyName)
+        public static byte[] GetKeyBinaryValue(string KeyPath, string KeyName)
         {
             using (RegistryKey RegKey = Registry_Base.OpenSubKey(DataCenter.PELRAVEL_Reg_Root + KeyPath))
             {
@@ -231,7 +231,7 @@ namespace DiagnosticTool
         }
 
         //Get byte[] the value of Extern key
-        public static byte[] GetExternKeyBinraryValue(string ExternKeyPath, string KeyName)
+        public static byte[] GetExternKeyBinaryValue(string ExternKeyPath, string KeyName)
         {
             using (RegistryKey RegKey = Registry_Base.OpenSubKey(ExternKeyPath))
             {

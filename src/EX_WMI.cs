@@ -106,9 +106,9 @@ namespace DiagnosticTool
 
         /// <summary> For ROOT\CIMV2
         /// </summary>
-        /// <param name="ExterlPath">External Path Name</param>
+        /// <param name="ExternalPath">External Path Name</param>
         /// <param name="QuerySyntax">For Example, Select * From MSYS_Setting_Info</param>
-        public static List<Struct_WMIData> QueryCIMV2(string ExterlPath, string QuerySyntax)
+        public static List<Struct_WMIData> QueryCIMV2(string ExternalPath, string QuerySyntax)
         {
             List<Struct_WMIData> wmiData = new List<Struct_WMIData>();
 
@@ -118,9 +118,9 @@ namespace DiagnosticTool
                 Struct_WMIData srt_WMIData;
 
                 var temp_group = 0;
-                // ExterlPath is appended without its own separator check, so it must be a relative
+                // ExternalPath is appended without its own separator check, so it must be a relative
                 // namespace name such as one segment below CIMV2.
-                using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(@"\\localhost\root\CIMV2\" + ExterlPath, QuerySyntax))
+                using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(@"\\localhost\root\CIMV2\" + ExternalPath, QuerySyntax))
                 using (ManagementObjectCollection managementObjects = managementObjectSearcher.Get())
                 {
                     foreach (ManagementObject item in managementObjects)

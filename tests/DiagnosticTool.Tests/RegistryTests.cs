@@ -21,11 +21,11 @@ namespace DiagnosticTool.Tests
                 Assert.Equal(7, EX_Registry.GetKeyIntValue("TestGet", "Num"));
                 Assert.Equal("", EX_Registry.GetKeyValue("TestGet", "Num"));
                 Assert.Equal(-1, EX_Registry.GetKeyIntValue("TestGet", "Str"));
-                Assert.Empty(EX_Registry.GetKeyBinraryValue("TestGet", "Str"));
+                Assert.Empty(EX_Registry.GetKeyBinaryValue("TestGet", "Str"));
 
                 Assert.Equal("", EX_Registry.GetKeyValue("TestMissing", "Str"));
                 Assert.Equal(-1, EX_Registry.GetKeyIntValue("TestMissing", "Num"));
-                Assert.Empty(EX_Registry.GetKeyBinraryValue("TestMissing", "Bin"));
+                Assert.Empty(EX_Registry.GetKeyBinaryValue("TestMissing", "Bin"));
             }
             finally
             {
